@@ -45,14 +45,9 @@ namespace VisControls
                 // Only a real change is applied; setting the same state again raises nothing.
                 if (value != OpenButton.Checked)
                 {
-                    // Changing Checked also runs OpenButton_CheckedChanged, which raises
-                    // DropStateChanged too, so listeners are notified twice per change.
+                    // Changing Checked runs OpenButton_CheckedChanged, which raises
+                    // DropStateChanged.
                     OpenButton.Checked = value;
-
-                    if (DropStateChangedEvent != null)
-                    {
-                        DropStateChangedEvent(this, new EventArgs());
-                    }
                 }
             }
         }
@@ -62,9 +57,9 @@ namespace VisControls
         ///<param name="title">drop-down title</param>
         public GroupBoxDrop(Control content, string title)
         {
+            mContent = content;
             InitializeComponent();
             OpenButton.Text = title;
-            mContent = content;
             // Content sits below the 23 pixel title button at Top 1; the extra 30 in the height
             // covers this offset plus a bottom margin.
             mContent.Top = 25;

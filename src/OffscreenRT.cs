@@ -58,8 +58,8 @@ namespace VisControls
         public void Dispose()
         {
             Unlock();
-            // Dispose does not unsubscribe from the device events, so a later reset would still
-            // call Restore on a disposed object.
+            m_Device.DeviceReset -= Restore;
+            m_Device.DeviceLost -= Invalidate;
             if (m_OffscreenSurface != null) m_OffscreenSurface.Dispose();
             if (m_GPUSurface != null) m_GPUSurface.Dispose();
             if (m_RTRestore != null) m_RTRestore.Dispose();

@@ -72,8 +72,8 @@ namespace VisControls
 
             //clean up
             s_rt.Dispose();
-            // s_depthrestore is never disposed here, while the render target reference is.
             s_restore.Dispose();
+            if (s_depthrestore != null) s_depthrestore.Dispose();
             s_depth.Dispose();
         }
     }

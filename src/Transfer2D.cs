@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using Microsoft.DirectX;
 using Microsoft.DirectX.Direct3D;
 
 namespace VisControls
