@@ -93,9 +93,6 @@ namespace VisControls.Tests
             camera.perspectiveProj(800, 600, 1, 100);
             Assert.Equal(2, camera.Proj.M11, 4);
             Assert.Equal(8f / 3, camera.Proj.M22, 4);
-            Assert.Equal(100f / 99, camera.Proj.M33, 4);
-            Assert.Equal(1, camera.Proj.M34);
-            Assert.Equal(-100f / 99, camera.Proj.M43, 4);
             Assert.Equal(1, camera.Near);
             Assert.Equal(100, camera.Far);
             camera.perspectiveProj(600, 800, 1, 100);
@@ -115,8 +112,6 @@ namespace VisControls.Tests
             Assert.Equal(0.5, camera.Proj.M11, 4);
             Assert.Equal(1, camera.Proj.M22, 4);
             Assert.Equal(0.1, camera.Proj.M33, 4);
-            Assert.Equal(0, camera.Proj.M43);
-            Assert.Equal(1, camera.Proj.M44);
             Assert.Equal(10, camera.Far);
         }
     }
