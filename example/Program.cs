@@ -45,12 +45,13 @@ namespace VisControlsExample
             Color color = Color.FromArgb((int)transfer.GetValue(0.4f));
 
             VisSwapChain chain = new VisSwapChain(device, new PresentParameters { BackBufferWidth = view.Width, BackBufferHeight = view.Height, DeviceWindow = view });
+            ScreenshotRenderer.DoRendering render = delegate { device.Clear(ClearFlags.Target, color, 1, 0); };
             chain.Begin();
-            device.Clear(ClearFlags.Target, color, 1, 0);
+            render(null);
             chain.End();
             view.Paint += delegate { chain.Present(); };
 
-            ScreenshotRenderer.SaveSreenshot(device, view.Width, view.Height, file, delegate { device.Clear(ClearFlags.Target, color, 1, 0); }, null);
+            ScreenshotRenderer.SaveSreenshot(device, view.Width, view.Height, file, render, null);
             Console.WriteLine("Camera at ({0}, {1}, {2})", camera.Position.X, camera.Position.Y, camera.Position.Z);
             Console.WriteLine("Wrote " + Path.GetFullPath(file));
 

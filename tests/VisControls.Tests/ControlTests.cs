@@ -78,32 +78,22 @@ namespace VisControls.Tests
         [Fact]
         public void GroupBoxDropContainerStacksDrops()
         {
-            var container = new GroupBoxDropContainer { Width = 200 };
-            mForm.Controls.Add(container);
-            foreach (int height in new[] { 100, 50, 30 })
-            {
-                container.AddDrop(new GroupBoxDrop(new Panel { Height = height }, "Drop"));
-            }
+            GroupBoxDropContainer container = ThreeDrops();
             Assert.Equal(3, container.DropCount);
             Assert.Equal(new[] { 0, 130, 210 }, Tops(container));
-            Assert.All(Enumerable.Range(0, 3), i => Assert.Equal(container.ClientSize.Width, container.GetDrop(i).Width));
+            AssertDropsFill(container);
 
             container.GetDrop(0).DropState = false;
             Assert.Equal(new[] { 0, 27, 107 }, Tops(container));
 
             container.Width = 250;
-            Assert.All(Enumerable.Range(0, 3), i => Assert.Equal(container.ClientSize.Width, container.GetDrop(i).Width));
+            AssertDropsFill(container);
         }
 
         [Fact]
         public void GroupBoxDropContainerRestacksWhenADropHidesOrGoes()
         {
-            var container = new GroupBoxDropContainer();
-            mForm.Controls.Add(container);
-            foreach (int height in new[] { 100, 50, 30 })
-            {
-                container.AddDrop(new GroupBoxDrop(new Panel { Height = height }, "Drop"));
-            }
+            GroupBoxDropContainer container = ThreeDrops();
 
             container.GetDrop(1).Visible = false;
             Assert.Equal(130, container.GetDrop(2).Top);
@@ -115,6 +105,22 @@ namespace VisControls.Tests
             Assert.Equal(2, container.DropCount);
             Assert.Same(last, container.GetDrop(1));
             Assert.Equal(new[] { 0, 80 }, Tops(container));
+        }
+
+        private GroupBoxDropContainer ThreeDrops()
+        {
+            var container = new GroupBoxDropContainer { Width = 200 };
+            mForm.Controls.Add(container);
+            foreach (int height in new[] { 100, 50, 30 })
+            {
+                container.AddDrop(new GroupBoxDrop(new Panel { Height = height }, "Drop"));
+            }
+            return container;
+        }
+
+        private static void AssertDropsFill(GroupBoxDropContainer container)
+        {
+            Assert.All(Enumerable.Range(0, container.DropCount), i => Assert.Equal(container.ClientSize.Width, container.GetDrop(i).Width));
         }
 
         private static int[] Tops(GroupBoxDropContainer container)
