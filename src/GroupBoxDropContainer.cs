@@ -50,6 +50,9 @@ namespace VisControls
         ///<param name="i">Drop-down element index</param>
         public void RemoveDrop(int i)
         {
+            GroupBoxDrop box = GetDrop(i);
+            box.DropStateChanged -= Box_DropStateChanged;
+            box.VisibleChanged -= Box_DropStateChanged;
             Controls.RemoveAt(i);
             // Relayout with null arguments so the drops below the removed one move up.
             Box_DropStateChanged(this, null);

@@ -96,7 +96,10 @@ namespace VisControls
             // StartRender and EndRender must be called in pairs.
             m_RTRestore = m_Device.GetRenderTarget(0);
             m_DepthRestore = m_Device.DepthStencilSurface;
-            m_Device.SetRenderTarget(0, m_GPUSurface.GetSurfaceLevel(0)); //just texture level 0 currently
+            Surface level = m_GPUSurface.GetSurfaceLevel(0);
+            m_Device.SetRenderTarget(0, level); //just texture level 0 currently
+            // The device holds its own reference to the bound surface.
+            level.Dispose();
             // With no depth buffer, depth testing should be off during rendering to this target.
             m_Device.DepthStencilSurface = null; //no depth buffer currently
         }
@@ -106,6 +109,10 @@ namespace VisControls
         {
             m_Device.SetRenderTarget(0, m_RTRestore);
             m_Device.DepthStencilSurface = m_DepthRestore;
+            if (m_RTRestore != null) m_RTRestore.Dispose();
+            if (m_DepthRestore != null) m_DepthRestore.Dispose();
+            m_RTRestore = null;
+            m_DepthRestore = null;
             if (m_AutoUpdate)
             {
                 UpdateOffscreenSurface();
@@ -125,6 +132,8 @@ namespace VisControls
             Surface GPU = m_GPUSurface.GetSurfaceLevel(0);
             Surface SYSMEM = m_OffscreenSurface.GetSurfaceLevel(0);
             m_Device.UpdateSurface(SYSMEM, GPU);
+            GPU.Dispose();
+            SYSMEM.Dispose();
             if (m_AutoLock)
             {
                 Lock();
@@ -143,6 +152,8 @@ namespace VisControls
             // GetRenderTargetData needs a default pool render target source and a system memory
             // destination of the same size and format, as created here.
             m_Device.GetRenderTargetData(GPU, SYSMEM);
+            GPU.Dispose();
+            SYSMEM.Dispose();
             if (m_AutoLock)
             {
                 Lock();

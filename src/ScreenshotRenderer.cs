@@ -40,21 +40,26 @@ namespace VisControls
 
             try
             {
-                //change i. e. 0-level render target and depth buffer
-                dv.SetRenderTarget(0, s_rt);
-                dv.DepthStencilSurface = s_depth;
+                try
+                {
+                    //change i. e. 0-level render target and depth buffer
+                    dv.SetRenderTarget(0, s_rt);
+                    dv.DepthStencilSurface = s_depth;
 
-                //call rendering function
-                renderfunc(userinfo);
+                    //call rendering function
+                    renderfunc(userinfo);
+                }
+                finally
+                {
+                    //restore render target and depth buffer
+                    dv.SetRenderTarget(0, s_restore);
+                    // The targets are restored before saving so the device is back in its previous
+                    // state even if rendering or saving fails.
+                    dv.DepthStencilSurface = s_depthrestore;
 
-                //restore render target and depth buffer
-                dv.SetRenderTarget(0, s_restore);
-                // The targets are restored before saving so the device is back in its previous
-                // state even if saving fails.
-                dv.DepthStencilSurface = s_depthrestore;
-
-                //finish scene
-                dv.EndScene();
+                    //finish scene
+                    dv.EndScene();
+                }
 
                 //save to file
                 SurfaceLoader.Save(filename, ImageFileFormat.Png, s_rt);

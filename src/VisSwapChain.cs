@@ -65,6 +65,11 @@ namespace VisControls
 		public void Reset(PresentParameters pp)
 		{
 			mPP = pp;
+			if (mDS != null)
+			{
+				mDS.Dispose();
+				mDS = null;
+			}
 			if (mPP.EnableAutoDepthStencil == true)
 			{
 				mDS = mDevice.CreateDepthStencilSurface(mPP.BackBufferWidth,mPP.BackBufferHeight,mPP.AutoDepthStencilFormat,mPP.MultiSample,mPP.MultiSampleQuality,false);
@@ -116,9 +121,9 @@ namespace VisControls
 				mRTRestore.Dispose();
 				mRTRestore = null;
 			}
+			mDevice.DepthStencilSurface = mDSRestore;
 			if (mDSRestore != null)
 			{
-				mDevice.DepthStencilSurface = mDSRestore;
 				mDSRestore.Dispose();
 				mDSRestore = null;
 			}

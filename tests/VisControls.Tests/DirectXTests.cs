@@ -105,6 +105,15 @@ namespace VisControls.Tests
             Assert.Same(target, mDevice.GetRenderTarget(0));
             Assert.Same(depth, mDevice.DepthStencilSurface);
             Assert.Equal(0u, Helpers.Texel(target, 0));
+
+            using (var timer = new Timer { Interval = 100, Enabled = true })
+            {
+                timer.Tick += delegate { foreach (Form box in Application.OpenForms.Cast<Form>().Where(form => form.Modal).ToArray()) box.Close(); };
+                ScreenshotRenderer.SaveSreenshot(mDevice, 8, 8, file, info => { throw new System.InvalidOperationException(); }, null);
+            }
+            Assert.False(File.Exists(file));
+            Assert.Same(target, mDevice.GetRenderTarget(0));
+            Assert.Same(depth, mDevice.DepthStencilSurface);
         }
 
         [Fact]
@@ -129,6 +138,10 @@ namespace VisControls.Tests
                 Assert.Same(target, mDevice.GetRenderTarget(0));
                 Assert.Same(depth, mDevice.DepthStencilSurface);
                 Assert.Equal(0u, Helpers.Texel(target, 0));
+                mDevice.DepthStencilSurface = null;
+                chain.Begin();
+                chain.End();
+                Assert.Null(mDevice.DepthStencilSurface);
 
                 chain.Reset(Helpers.Parameters(0, 16));
                 Assert.Null(chain.SwapChain);
