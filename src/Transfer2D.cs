@@ -110,7 +110,7 @@ namespace VisControls
         ///<param name="tex">Texture to draw on</param>
         public void WriteToTexture(Texture tex)
         {
-            GraphicsStream gs = (tex as Texture).LockRectangle(0, LockFlags.None);
+            GraphicsStream gs = tex.LockRectangle(0, LockFlags.None);
             BinaryWriter br = new BinaryWriter(gs);
 
             int i = 0;
@@ -118,7 +118,7 @@ namespace VisControls
             int iPrevEnd = 0;
             // Assumes a one dimensional texture of 32 bit texels; only the width is used and one
             // row is written.
-            int ElemCount = (tex as Texture).GetLevelDescription(0).Width;
+            int ElemCount = tex.GetLevelDescription(0).Width;
 
             float RecentDensity = 0;
             uint RecentColor = 0;
@@ -162,7 +162,7 @@ namespace VisControls
                 RecentColor = Color;
             }
 
-            (tex as Texture).UnlockRectangle(0);
+            tex.UnlockRectangle(0);
         }
     }
 }
