@@ -111,7 +111,7 @@ namespace VisControls
         public void WriteToTexture(Texture tex)
         {
             GraphicsStream gs = tex.LockRectangle(0, LockFlags.None);
-            BinaryWriter br = new BinaryWriter(gs);
+            BinaryWriter writer = new BinaryWriter(gs);
 
             int i = 0;
             int iPrev = 0;
@@ -155,7 +155,7 @@ namespace VisControls
 
                     uint Output = (w << 24 | x << 16 | y << 8 | z);
 
-                    br.Write(Output);
+                    writer.Write(Output);
                 }
 
                 iPrevEnd = iPrev;
